@@ -94,6 +94,10 @@ namespace WindowsApplication1
 			public uint			dwJPEGQuality;							//The quality of the JPEG encoder, range from 1 to 100
 			public int			bIgnoreClipping;						//Ignore clipping region or not (TRUE:ignore; FALSE:don't ignore)
 			public int			bEmbedFont;								//Embed fonts inside PDF or not (TRUE:embed; FALSE:convert text to curve)
+			public uint			dwScaleModel;							//Scaling model (0:scale PDF in the special ratio; 1:specify paper size)
+			public double		dScale;									//Scaling ratio in percent, for scaling model 0
+			public double		dPaperWidth;							//Paper width in mm, for scaling model 1
+			public double		dPaperLength;							//Paper length in mm, for scaling model 1
 		};
 		static ThreadStart thr_start_func;
 		static Thread fThread;
@@ -527,6 +531,7 @@ namespace WindowsApplication1
 			this.comboBox_Sec_Encryption.Name = "comboBox_Sec_Encryption";
 			this.comboBox_Sec_Encryption.Size = new System.Drawing.Size(189, 21);
 			this.comboBox_Sec_Encryption.TabIndex = 0;
+			this.comboBox_Sec_Encryption.SelectedIndexChanged += new System.EventHandler(this.comboBox_Sec_Encryption_SelectedIndexChanged);
 			// 
 			// groupBox4
 			// 
@@ -691,7 +696,7 @@ namespace WindowsApplication1
 		#endregion
 		private void Form1_Load(object sender, System.EventArgs e)
 		{
-			edit_PDFFile.Text = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\demo.pdf";
+			edit_PDFFile.Text = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), "demo.pdf");
 			comboBox_Sec_Encryption.SelectedIndex = 0;
 			comboBox_Scale.SelectedIndex = 0;
 			SetSN("Your serial code");
@@ -746,6 +751,10 @@ namespace WindowsApplication1
 			m_stPDFOption.pszPassUser = edit_Sec_UserPass.Text;//the length can't be larger then 32
 			m_stPDFOption.dwJPEGQuality = 85; //Set the quality of the JPEG encoder
 			m_stPDFOption.bEmbedFont = 0;//We will trun text to curve, because some font can't be embededed into PDF, especially for Simplified Chinese font(such as SimSun, SimHei ...)
+			m_stPDFOption.dwScaleModel = (uint)comboBox_Scale.SelectedIndex;// 0: scale in the ratio, 1: specify paper size
+			m_stPDFOption.dScale = double.Parse(edit_Scale.Text);//ratio in percent
+			m_stPDFOption.dPaperWidth = double.Parse(edit_ScaleX.Text);//paper width in mm
+			m_stPDFOption.dPaperLength = double.Parse(edit_ScaleY.Text);//paper length in mm
 			
 			hPDF = CreatePDFFile();
 			if(IntPtr.Zero == hPDF)
@@ -886,8 +895,14 @@ namespace WindowsApplication1
 			switch(comboBox_Scale.SelectedIndex)
 			{
 				case 0:
+					edit_Scale.Enabled = true;
+					edit_ScaleX.Enabled = false;
+					edit_ScaleY.Enabled = false;
 					break;
 				case 1:
+					edit_Scale.Enabled = false;
+					edit_ScaleX.Enabled = true;
+					edit_ScaleY.Enabled = true;
 					break;
 			}
 		}

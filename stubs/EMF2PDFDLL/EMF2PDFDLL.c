@@ -35,6 +35,10 @@ typedef struct {								//mirrors Form1.stPDFOption field by field
 	unsigned int	dwJPEGQuality;
 	int				bIgnoreClipping;
 	int				bEmbedFont;
+	unsigned int	dwScaleModel;				//0: scale in the ratio; 1: specify paper size
+	double			dScale;						//ratio in percent
+	double			dPaperWidth;				//mm
+	double			dPaperLength;				//mm
 } stPDFOption;
 
 enum {
@@ -92,8 +96,9 @@ static cairo_status_t AppendPDF(void *pBuffer, const unsigned char *pData, unsig
 	return CAIRO_STATUS_SUCCESS;
 }
 
-//Draws one EMF as a page of its picture's size (the frame in its header, in 0.01 mm)
-static int DrawPage(cairo_surface_t *pSurface, const char *pszEMFFile)
+//Draws one EMF as a page of its picture's size (the frame in its header, in 0.01 mm) times the ratio,
+//or as a page of the paper size with the picture scaled to fit it, its proportions kept
+static int DrawPage(cairo_surface_t *pSurface, const char *pszEMFFile, const stPDFOption *pstOption)
 {
 	generatorOptions stSVGOption = { 0 };
 	gchar *pEMF = NULL;
@@ -108,8 +113,15 @@ static int DrawPage(cairo_surface_t *pSurface, const char *pszEMFFile)
 	if (!g_file_get_contents(pszEMFFile, &pEMF, &nEMF, NULL) || nEMF < 88
 		|| 1 != *(int32_t *)pEMF || 0x464D4520 != *(int32_t *)(pEMF + 40))	//EMR_HEADER, " EMF"
 		goto end;
-	stPage.width = (((int32_t *)pEMF)[8] - ((int32_t *)pEMF)[6]) / 100.0 * 72 / 25.4;
-	stPage.height = (((int32_t *)pEMF)[9] - ((int32_t *)pEMF)[7]) / 100.0 * 72 / 25.4;
+	stPage.width = (((int32_t *)pEMF)[8] - ((int32_t *)pEMF)[6]) / 100.0 * pstOption->dScale / 100;
+	stPage.height = (((int32_t *)pEMF)[9] - ((int32_t *)pEMF)[7]) / 100.0 * pstOption->dScale / 100;
+	if (1 == pstOption->dwScaleModel)
+	{
+		stPage.width = pstOption->dPaperWidth;
+		stPage.height = pstOption->dPaperLength;
+	}
+	stPage.width *= 72 / 25.4;					//mm to points
+	stPage.height *= 72 / 25.4;
 	stSVGOption.svgDelimiter = true;
 	stSVGOption.imgWidth = stPage.width;
 	stSVGOption.imgHeight = stPage.height;
@@ -157,7 +169,7 @@ int SavePDFFileA(void *hPDF, const char *pszPDFFileName, stPDFOption *pstOption)
 	PostProgress(pstOption, pEMFFiles->len, 0);
 	for (i = 0; ret && i < pEMFFiles->len; i++)
 	{
-		ret = DrawPage(pSurface, g_ptr_array_index(pEMFFiles, i));
+		ret = DrawPage(pSurface, g_ptr_array_index(pEMFFiles, i), pstOption);
 		PostProgress(pstOption, pEMFFiles->len, i + 1);
 	}
 	cairo_surface_destroy(pSurface);

@@ -222,6 +222,50 @@ namespace WindowsApplication1.Tests
 		}
 
 		[Fact]
+		public void EncryptionChoiceOpensOrClearsThePasswordsAndPermissions()
+		{
+			ComboBox comboBox = Field<ComboBox>("comboBox_Sec_Encryption");
+			TextBox editUserPass = Field<TextBox>("edit_Sec_UserPass");
+			CheckBox checkBoxPrint = Field<CheckBox>("checkBox_Sec_AllowPrint");
+			Assert.False(editUserPass.Enabled);		//Don't Encrypt, as Form1_Load chooses
+			Assert.False(checkBoxPrint.Enabled);
+
+			comboBox.SelectedIndex = 2;
+			Assert.True(editUserPass.Enabled);
+			Assert.True(checkBoxPrint.Enabled);
+			editUserPass.Text = "user";
+			checkBoxPrint.Checked = true;
+
+			comboBox.SelectedIndex = 0;
+			Assert.False(editUserPass.Enabled);
+			Assert.Equal("", editUserPass.Text);
+			Assert.False(checkBoxPrint.Enabled);
+			Assert.False(checkBoxPrint.Checked);
+		}
+
+		[Theory]
+		[InlineData(0, "Page size:       141.732 x 70.8661 pts")]		//the first EMF, 100 x 50 mm, at 50 %
+		[InlineData(1, "Page size:       595.276 x 841.89 pts (A4)")]	//210 x 297 mm, the ratio left aside
+		public void PaperSizeTabSetsThePageSize(int iScaleModel, string szPageSize)
+		{
+			Field<ComboBox>("comboBox_Scale").SelectedIndex = iScaleModel;
+			Assert.Equal(0 == iScaleModel, Field<TextBox>("edit_Scale").Enabled);
+			Assert.Equal(1 == iScaleModel, Field<TextBox>("edit_ScaleX").Enabled);
+			Assert.Equal(1 == iScaleModel, Field<TextBox>("edit_ScaleY").Enabled);
+			Field<TextBox>("edit_Scale").Text = "50";
+			MakePDF("butt_CreatePDF");
+			Assert.Contains(szPageSize, Run("pdfinfo", "\"" + Path.Combine(m_szDir, "demo.pdf") + "\""));
+		}
+
+		[Fact]
+		public void DefaultPDFFileIsInTheDocumentsFolder()
+		{
+			string szPDFFile = Field<TextBox>("edit_PDFFile").Text;
+			Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Path.GetDirectoryName(szPDFFile));
+			Assert.Equal("demo.pdf", Path.GetFileName(szPDFFile));
+		}
+
+		[Fact]
 		public void VisitOpensTheSiteInTheBrowser()
 		{
 			Assert.Contains("ShellExecute: open \"iexplore.exe\" \"http://www.vendor.example\"", Click("butt_VisitSite"));
