@@ -10,14 +10,11 @@
  */
 #include <stdio.h>
 #include <stdint.h>
-#include <string.h>
 #include <emf2svg.h>
 #include <librsvg/rsvg.h>
 #include <cairo-pdf.h>
 #include <qpdf/qpdf-c.h>
 #include <mono/jit/jit.h>
-#include <mono/metadata/assembly.h>
-#include <mono/metadata/threads.h>
 
 typedef struct {								//mirrors Form1.stPDFOption field by field
 	void			*hMessageWnd;
