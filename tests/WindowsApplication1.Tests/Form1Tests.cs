@@ -15,6 +15,7 @@ namespace WindowsApplication1.Tests
 	public class Form1Tests : IDisposable
 	{
 		readonly string m_szDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+		readonly string m_szPDFFile;								//where the tests have the PDF written
 		readonly System.Windows.Forms.Timer m_timer = new System.Windows.Forms.Timer { Interval = 50 };
 		readonly List<string> m_listMessages = new List<string>();	//texts of the message boxes, in order
 		readonly Form1 m_form = new Form1();
@@ -23,6 +24,7 @@ namespace WindowsApplication1.Tests
 
 		public Form1Tests()
 		{
+			m_szPDFFile = Path.Combine(m_szDir, "demo.pdf");
 			m_timer.Tick += AnswerModal;
 			m_timer.Start();
 			m_szStartOutput = StandardOutput(m_form.Show);
@@ -126,7 +128,7 @@ namespace WindowsApplication1.Tests
 		{
 			Field<ListBox>("listBox_EMFs").Items.Add(MakeEMF("a.emf", 100, 50));
 			Field<ListBox>("listBox_EMFs").Items.Add(MakeEMF("b.emf", 50, 80));
-			Field<TextBox>("edit_PDFFile").Text = Path.Combine(m_szDir, "demo.pdf");
+			Field<TextBox>("edit_PDFFile").Text = m_szPDFFile;
 			return Click(szButton);
 		}
 
@@ -175,11 +177,10 @@ namespace WindowsApplication1.Tests
 		{
 			m_listMessages.Clear();
 			string szOutput = MakePDF(szButton);
-			string szPDFFile = Path.Combine(m_szDir, "demo.pdf");
 
 			Assert.Equal("Created successfully.", Assert.Single(m_listMessages));
-			Assert.Contains("ShellExecute: open \"" + szPDFFile + "\"", szOutput);
-			string szInfo = Run("pdfinfo", "\"" + szPDFFile + "\"");
+			Assert.Contains("ShellExecute: open \"" + m_szPDFFile + "\"", szOutput);
+			string szInfo = Run("pdfinfo", "\"" + m_szPDFFile + "\"");
 			Assert.Contains("Pages:           2", szInfo);
 			Assert.Contains("Title:           DorneTo EMF2PDF SDK Demo", szInfo);
 			Assert.Contains("Author:          DorneTo http://www.vendor.example", szInfo);
@@ -192,12 +193,12 @@ namespace WindowsApplication1.Tests
 		public void CreatePDFOfAnUnreadableEMFReportsNoSuccess()
 		{
 			Field<ListBox>("listBox_EMFs").Items.Add(Path.Combine(m_szDir, "missing.emf"));
-			Field<TextBox>("edit_PDFFile").Text = Path.Combine(m_szDir, "demo.pdf");
+			Field<TextBox>("edit_PDFFile").Text = m_szPDFFile;
 			m_listMessages.Clear();
 			string szOutput = Click("butt_CreatePDF");
 			Assert.Empty(m_listMessages);
 			Assert.DoesNotContain("ShellExecute", szOutput);
-			Assert.False(File.Exists(Path.Combine(m_szDir, "demo.pdf")));
+			Assert.False(File.Exists(m_szPDFFile));
 		}
 
 		[Theory]
@@ -212,7 +213,7 @@ namespace WindowsApplication1.Tests
 			Field<CheckBox>("checkBox_Sec_AllowCopy").Checked = true;
 			MakePDF("butt_CreatePDF");
 
-			string szEncryption = Run("qpdf", "--show-encryption --password=owner \"" + Path.Combine(m_szDir, "demo.pdf") + "\"");
+			string szEncryption = Run("qpdf", "--show-encryption --password=owner \"" + m_szPDFFile + "\"");
 			Assert.Contains(szRevision, szEncryption);
 			Assert.Contains("User password = user", szEncryption);
 			Assert.Contains("Supplied password is owner password", szEncryption);
@@ -254,7 +255,7 @@ namespace WindowsApplication1.Tests
 			Assert.Equal(1 == iScaleModel, Field<TextBox>("edit_ScaleY").Enabled);
 			Field<TextBox>("edit_Scale").Text = "50";
 			MakePDF("butt_CreatePDF");
-			Assert.Contains(szPageSize, Run("pdfinfo", "\"" + Path.Combine(m_szDir, "demo.pdf") + "\""));
+			Assert.Contains(szPageSize, Run("pdfinfo", "\"" + m_szPDFFile + "\""));
 		}
 
 		[Fact]
