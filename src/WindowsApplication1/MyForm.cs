@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.IO;
+using System.Globalization;
 
 
 namespace WindowsApplication1
@@ -717,6 +718,8 @@ namespace WindowsApplication1
 		{
 			int ret=0;
 			uint dwPermissions=0;
+			if(null!=fThread && fThread.IsAlive)//the thread is still creating the last PDF file
+				return;
 			File.Delete(edit_PDFFile.Text);//delete the PDF file if it is exist
 
 			//Fill PDF options
@@ -752,9 +755,13 @@ namespace WindowsApplication1
 			m_stPDFOption.dwJPEGQuality = 85; //Set the quality of the JPEG encoder
 			m_stPDFOption.bEmbedFont = 0;//We will trun text to curve, because some font can't be embededed into PDF, especially for Simplified Chinese font(such as SimSun, SimHei ...)
 			m_stPDFOption.dwScaleModel = (uint)comboBox_Scale.SelectedIndex;// 0: scale in the ratio, 1: specify paper size
-			m_stPDFOption.dScale = double.Parse(edit_Scale.Text);//ratio in percent
-			m_stPDFOption.dPaperWidth = double.Parse(edit_ScaleX.Text);//paper width in mm
-			m_stPDFOption.dPaperLength = double.Parse(edit_ScaleY.Text);//paper length in mm
+			if(!double.TryParse(edit_Scale.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_stPDFOption.dScale)//ratio in percent
+				|| !double.TryParse(edit_ScaleX.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_stPDFOption.dPaperWidth)//paper width in mm
+				|| !double.TryParse(edit_ScaleY.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out m_stPDFOption.dPaperLength))//paper length in mm
+			{
+				System.Windows.Forms.MessageBox.Show("Please input valid numbers for the paper size.");
+				return;
+			}
 			
 			hPDF = CreatePDFFile();
 			if(IntPtr.Zero == hPDF)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -190,6 +191,18 @@ namespace WindowsApplication1.Tests
 		}
 
 		[Fact]
+		public void CreatePDFWaitsForTheThreadStillCreatingOne()
+		{
+			m_listMessages.Clear();
+			Field<ListBox>("listBox_EMFs").Items.Add(MakeEMF("a.emf", 100, 50));
+			Field<TextBox>("edit_PDFFile").Text = m_szPDFFile;
+			Field<Button>("button1").PerformClick();
+			Click("button1");
+			Assert.Equal("Created successfully.", Assert.Single(m_listMessages));
+			Assert.Contains("Pages:           1", Run("pdfinfo", "\"" + m_szPDFFile + "\""));
+		}
+
+		[Fact]
 		public void CreatePDFOfAnUnreadableEMFReportsNoSuccess()
 		{
 			Field<ListBox>("listBox_EMFs").Items.Add(Path.Combine(m_szDir, "missing.emf"));
@@ -256,6 +269,27 @@ namespace WindowsApplication1.Tests
 			Field<TextBox>("edit_Scale").Text = "50";
 			MakePDF("butt_CreatePDF");
 			Assert.Contains(szPageSize, Run("pdfinfo", "\"" + m_szPDFFile + "\""));
+		}
+
+		[Fact]
+		public void PaperSizeReadsTheDesignersNumbersInAnyCultureAndRefusesOthers()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");	//comma for the decimal point
+			try
+			{
+				MakePDF("butt_CreatePDF");	//at 100.000 %
+				Assert.Contains("Page size:       283.465 x 141.732 pts", Run("pdfinfo", "\"" + m_szPDFFile + "\""));
+
+				Field<TextBox>("edit_Scale").Text = "abc";
+				m_listMessages.Clear();
+				Click("butt_CreatePDF");
+				Assert.Equal("Please input valid numbers for the paper size.", Assert.Single(m_listMessages));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
