@@ -705,8 +705,7 @@ namespace WindowsApplication1
 		}
 		static private void CreatePDFThread()
 		{
-			int ret=0;
-			ret = SavePDFFileA(hPDF,m_szPDFFile,ref m_stPDFOption);
+			int ret = SavePDFFileA(hPDF,m_szPDFFile,ref m_stPDFOption);
 			ClosePDFFile(hPDF);
 			if(1==ret)
 			{
@@ -770,10 +769,8 @@ namespace WindowsApplication1
 				return;
 			}
 			//Add all EMF files
-			string szEMFFile;
-			foreach(string strTemp in listBox_EMFs.Items)
+			foreach(string szEMFFile in listBox_EMFs.Items)
 			{
-				szEMFFile = strTemp;
 				AddEMFFileA(hPDF,szEMFFile);
 			}
 			//Save information to pdf file
@@ -812,11 +809,9 @@ namespace WindowsApplication1
 					FileDialog_Open.ShowDialog();
 					string[] FileNames;
 					FileNames = FileDialog_Open.FileNames;
-					string szTemp;
 					for(int i=0;i<FileNames.Length;i++)
 					{
-						szTemp = FileNames[i];
-						listBox_EMFs.Items.Add(szTemp);
+						listBox_EMFs.Items.Add(FileNames[i]);
 					}
 					break;
 				case "1":
