@@ -47,6 +47,9 @@ namespace WindowsApplication1.Tests
 				{
 					m_listMessages.Add((string)fieldText.GetValue(form));
 					form.Invoke((MethodInvoker)form.Close);
+					Thread thread = Field<Thread>("fThread");
+					if (thread != null && thread.IsAlive)//the worker's box: read no events here while it closes, or Mono can take the one its thread waits for
+						thread.Join();
 				}
 				else
 				{
